@@ -13,10 +13,10 @@ namespace AclasTests
             return (AclasError)Program.Main(args);
         }
 
-        static string File(RegisterStandIn register, params string[] lines)
+        static string CommandFile(RegisterStandIn register, params string[] lines)
         {
             string path = Path.Combine(register.Dir, "bon.txt");
-            System.IO.File.WriteAllLines(path, lines);
+            File.WriteAllLines(path, lines);
             return path;
         }
 
@@ -26,7 +26,7 @@ namespace AclasTests
             using (RegisterStandIn register = new RegisterStandIn())
             {
                 register.Settings();
-                string file = File(register, "S;Milk;2.000;3.50;1;1", "", "S;Bread;1.000;4.25;2;1", "D;1.00;1", "T;", "P;0;20.00");
+                string file = CommandFile(register, "S;Milk;2.000;3.50;1;1", "", "S;Bread;1.000;4.25;2;1", "D;1.00;1", "T;", "P;0;20.00");
                 Assert.Equal(AclasError.ErrNoError, Run(file, register.Port, "1000", "1"));
                 register.Expect("SUBTOTAL 10.25\nCASH 20.00\nTOTAL 10.25\nCHANGE 9.75");
             }
@@ -74,7 +74,7 @@ namespace AclasTests
             using (RegisterStandIn register = new RegisterStandIn())
             {
                 register.Settings("Rezident=0");
-                string file = File(register, "S;Milk;1.000;3.50;1;1", "Q;1");
+                string file = CommandFile(register, "S;Milk;1.000;3.50;1;1", "Q;1");
                 Assert.Equal(AclasError.ErrBadArgs, Run());
                 Assert.Equal(AclasError.ErrBadArgs, Run("/Q", register.Port));
                 Assert.Equal(AclasError.ErrBadArgs, Run(file, register.Port, "fast", "1"));
@@ -95,7 +95,7 @@ namespace AclasTests
             using (RegisterStandIn fiscal = new RegisterStandIn(false, "--fiscal", "AB12", "345"))
             {
                 fiscal.Settings("License=/etc/aclas.cer");
-                Assert.Equal(AclasError.ErrLicense, Run(File(fiscal, "S;Milk;1.000;3.50;1;1"), fiscal.Port, "1000", "1", "aclas.cer"));
+                Assert.Equal(AclasError.ErrLicense, Run(CommandFile(fiscal, "S;Milk;1.000;3.50;1;1"), fiscal.Port, "1000", "1", "aclas.cer"));
                 Assert.Equal(AclasError.ErrLicense, Run("/X", fiscal.Port));
                 Assert.DoesNotContain("Milk", fiscal.Roll);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -62,8 +63,7 @@ namespace AclasTests
         /// </summary>
         public void Settings(params string[] lines)
         {
-            File.WriteAllLines(Path.Combine(Folder, "configurare.ini"), new[] { "Port=" + Port, "Timeout=500", "RetryCount=1" });
-            File.AppendAllLines(Path.Combine(Folder, "configurare.ini"), lines);
+            File.WriteAllLines(Path.Combine(Folder, "configurare.ini"), new[] { "Port=" + Port, "Timeout=500", "RetryCount=1" }.Concat(lines));
         }
 
         public void Dispose()

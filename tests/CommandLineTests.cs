@@ -35,9 +35,9 @@ namespace AclasTests
         [Fact]
         public void ReportsXThenZ()
         {
-            using (RegisterStandIn register = new RegisterStandIn())
+            using (RegisterStandIn register = new RegisterStandIn(false, "--password", "0=0"))
             {
-                register.Settings();
+                register.Settings("CasierPassword=0=0");
                 Assert.Equal(AclasError.ErrNoError, Run("/X", register.Port));
                 register.Expect("X REPORT DAY 1");
                 Assert.Equal(AclasError.ErrNoError, Run("/Z", register.Port));

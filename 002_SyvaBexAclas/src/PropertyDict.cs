@@ -74,10 +74,10 @@ namespace SyvaBex.Aclas
             {
                 foreach (var item in File.ReadAllLines(path))
                 {
-                    // Split on every '=', so only the text up to a second '=' is kept as the
-                    // value. A line without '=' stores the whole line as a key with an empty
-                    // value; a duplicate key keeps the last line.
-                    var spl = item.Split('=');
+                    // Split at the first '=' only, so the value keeps any further '='. A line
+                    // without '=' stores the whole line as a key with an empty value; a
+                    // duplicate key keeps the last line.
+                    var spl = item.Split(new[] { '=' }, 2);
                     if (spl.Length > 0)
                     {
                         if (spl.Length > 1)

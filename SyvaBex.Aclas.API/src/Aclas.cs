@@ -214,8 +214,7 @@ namespace SyvaBex.Aclas.API
             try
             {
                 result = "";
-                string aclassPath = this.AclasExePath;
-                ProcessStartInfo proc = new ProcessStartInfo(aclassPath, args);
+                ProcessStartInfo proc = new ProcessStartInfo(this.AclasExePath, args);
 
                 proc.RedirectStandardOutput = true;
                 proc.UseShellExecute = false;
@@ -230,8 +229,7 @@ namespace SyvaBex.Aclas.API
                     p.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     
 
-                    bool procStarted = p.Start();
-                    if (procStarted)
+                    if (p.Start())
                     {
                         // A short pause after start before reading output.
                         Thread.Sleep(200);

@@ -44,7 +44,7 @@ namespace SyvaBex.Aclas
 
         public override string ToString()
         {
-            return (string) ("IDCode:" + IDCode + ",IDNumber:" + IDNumber + ",FiscalMode:" + (FiscalMode ? "yes" : "no"));
+            return "IDCode:" + IDCode + ",IDNumber:" + IDNumber + ",FiscalMode:" + (FiscalMode ? "yes" : "no");
         }
 
         // Properties

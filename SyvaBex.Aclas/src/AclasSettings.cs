@@ -139,7 +139,7 @@ namespace SyvaBex.Aclas
         {
             get
             {
-                return this.ReadInt32("Timeout", 0xfa0);
+                return this.ReadInt32("Timeout", 4000);
             }
             set
             {

@@ -1,6 +1,3 @@
-using System.IO;
-using System.IO.Ports;
-using System.Threading;
 namespace SyvaBex.Aclas
 {
     /// <summary>
